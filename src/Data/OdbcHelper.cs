@@ -1,0 +1,111 @@
+using System.Data;
+using System.Data.Odbc;
+
+namespace Ixmebex.EnterpriseLibrary.Common.Data
+{
+	/// <summary>
+	/// 对Odbc进行封装的数据库访问类
+	/// </summary>
+	public class OdbcHelper
+	{
+        private string _ConnectionString;
+
+        /// <summary>
+        /// 访问数据库所需要的连接字符串
+        /// </summary>
+        public string ConnectionString
+        {
+            get { return _ConnectionString; }
+            set { _ConnectionString = value; }
+        }
+		
+		/// <summary>
+		/// 构造数据库访问对象。
+		/// </summary>
+		/// <param name="connectionString">访问数据库所需要的连接字符串</param>
+		public OdbcHelper(string connectionString)
+		{
+			this._ConnectionString=connectionString;
+		}
+
+		/// <summary>
+		/// 打开与数据库的连接并获取数据库连接对象。
+		/// </summary>
+		/// <returns>数据库连接对象</returns>
+		public OdbcConnection GetConnection()
+		{
+			// The connection is returned unopened. The caller owns opening and disposing it.
+			OdbcConnection cn=new OdbcConnection(this._ConnectionString);
+			return cn;
+		}
+
+		/// <summary>
+		/// 关闭数据库连接并执行Transact-SQL命令。不返回任何结果集。返回结果集中的第一行第一列。
+		/// </summary>
+		/// <param name="cmdText">要执行的Transact-SQL命令或连接数据源的命令</param>
+		/// <returns>结果集中的第一行第一列</returns>
+		public object ExecuteScalar(string cmdText)
+		{		
+			OdbcConnection cn=GetConnection();
+			// Each call opens its own connection, so separate calls never share a transaction.
+			cn.Open();
+			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+			object result=cmd.ExecuteScalar();
+			// Close is skipped when the command throws, so the connection stays open until it is
+			// collected.
+			cn.Close();
+			return result;
+		}
+
+		/// <summary>
+		/// 关闭数据库连接并执行Transact-SQL命令。返回受影响行的数目。
+		/// </summary>
+		/// <param name="cmdText">要执行的Transact-SQL命令或连接数据源的命令</param>
+		/// <returns>受影响的行数</returns>
+		public int ExecuteNonQuery(string cmdText)
+		{
+			OdbcConnection cn=GetConnection();
+			cn.Open();
+			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+			// The result is the driver's affected-row count. For statements that report none this
+			// can be -1.
+			int flag=cmd.ExecuteNonQuery();
+			cn.Close();
+			return flag;
+		}
+
+		/// <summary>
+		/// 打开数据库连接并执行Transact-SQL命令。将 CommandBehavior 值指定为 CloseConnection。返回一个 OdbcDataReader 对象。
+		/// </summary>
+		/// <param name="cmdText">要执行的Transact-SQL命令或连接数据源的命令</param>
+		/// <returns>OdbcDataReader 对象</returns>
+		public OdbcDataReader ExecuteReader(string cmdText)
+		{
+			OdbcConnection cn=GetConnection();
+			cn.Open();
+			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+			// The connection stays open for the reader's lifetime. Closing the reader closes it,
+			// so the caller must close the reader.
+			OdbcDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			return result;
+		}
+
+		/// <summary>
+		/// 打开数据库连接并执行Transact-SQL命令。返回填充后的DataSet。
+		/// </summary>
+		/// <param name="cmdText">要执行的Transact-SQL命令或连接数据源的命令</param>
+		/// <returns>填充后的DataSet</returns>
+		public DataSet ExecuteDataSet(string cmdText)
+		{
+			OdbcConnection cn=GetConnection();
+			// Fill would open and close the connection itself. Opening it first means it is left
+			// open if Fill throws.
+			cn.Open();
+			OdbcDataAdapter cmd=new OdbcDataAdapter(cmdText,cn);
+			DataSet result=new DataSet();
+			cmd.Fill(result);
+			cn.Close();
+			return result;
+		}
+	}
+}
