@@ -40,6 +40,8 @@ namespace Ixmebex.EnterpriseLibrary.Common
 		/// <param name="encoding">编码格式：Encoding.Unicode,Encoding.UTF8,Encoding.GetEncoding("gb2312"),Encoding.GetEncoding(20936),Encoding.GetEncoding(950)</param>
 		public static string GetCodePage(Encoding encoding,string input)
 		{
+			// Mono 没有代码页20936，由System.Text.Encoding.CodePages提供
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 			Encoding unicode=Encoding.Unicode;
 			Encoding utf8=Encoding.UTF8;
 			// The returned hex depends on which instance is passed in. It must be the same
@@ -57,37 +59,35 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			{
 				foreach (byte b in unicodeBytes)
 				{
-					// "x" has no zero padding, so byte 0x0A prints as "a". The output cannot be
-					// split back into bytes.
-					str+=b.ToString("x");
+					str+=b.ToString("x2");
 				}
 			}
 			else if(encoding==utf8)
 			{
 				foreach (byte b in utf8Bytes)
 				{
-					str+=b.ToString("x");
+					str+=b.ToString("x2");
 				}
 			}
 			else if(encoding==gb2312)
 			{
 				foreach (byte b in gb2312Bytes)
 				{
-					str+=b.ToString("x");
+					str+=b.ToString("x2");
 				}
 			}
 			else if(encoding==gb20936)
 			{
 				foreach (byte b in gb20936Bytes)
 				{
-					str+=b.ToString("x");
+					str+=b.ToString("x2");
 				}
 			}
 			else if(encoding==bigl)
 			{
 				foreach (byte b in biglBytes)
 				{
-					str+=b.ToString("x");
+					str+=b.ToString("x2");
 				}
 			}
 			return str;
@@ -140,14 +140,12 @@ namespace Ixmebex.EnterpriseLibrary.Common
 					// repeatable. The int cast of Ticks can be negative.
 					rnd=new Random(t*i*((int)DateTime.Now.Ticks));
 				}
-				// Next(n) returns 0..n-1, so the last library character is never chosen. A library
-				// of 2 characters can then only yield index 0, and the while loop never ends.
-				int r=rnd.Next(library.Length-1);
+				int r=rnd.Next(library.Length);
 				// This redraws until the index differs from the previous one, so adjacent
 				// characters always differ.
 				while(t==r)
 				{
-					r=rnd.Next(library.Length-1);
+					r=rnd.Next(library.Length);
 				}
                 t = r;
 				unique+=library[r];

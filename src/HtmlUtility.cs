@@ -79,7 +79,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
         {
             // Remove new lines since they are not visible in HTML
             string text = html.Replace("\r", " ");
-            // All newlines become spaces first, so the greedy .* patterns below can span lines.
+            // All newlines become spaces first, so the .*? patterns below can span lines.
             text = text.Replace("\n", " ");
 
             // Remove tab spaces
@@ -93,22 +93,20 @@ namespace Ixmebex.EnterpriseLibrary.Common
             // Remove head
             text = Regex.Replace(text, @"<( )*head([^>])*>", "<head>", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"(<( )*(/)( )*head( )*>)", "</head>", RegexOptions.IgnoreCase);
-            // The match is greedy, so with several head blocks everything from the first <head> to
-            // the last </head> is removed.
-            text = Regex.Replace(text, @"(<head>).*(</head>)", string.Empty, RegexOptions.IgnoreCase);
+            // The lazy match removes each head block on its own.
+            text = Regex.Replace(text, @"(<head>).*?(</head>)", string.Empty, RegexOptions.IgnoreCase);
 
             // Remove script
             text = Regex.Replace(text, @"<( )*script([^>])*>", "<script>", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"(<( )*(/)( )*script( )*>)", "</script>", RegexOptions.IgnoreCase);
-            // The greedy match removes all text between the first script and the last script
-            // close, including content between separate scripts.
-            text = Regex.Replace(text, @"(<script>).*(</script>)", string.Empty, RegexOptions.IgnoreCase);
+            // Each script block is removed on its own; text between separate scripts is kept.
+            text = Regex.Replace(text, @"(<script>).*?(</script>)", string.Empty, RegexOptions.IgnoreCase);
 
             // Remove style
             text = Regex.Replace(text, @"<( )*style([^>])*>", "<style>", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"(<( )*(/)( )*style( )*>)", "</style>", RegexOptions.IgnoreCase);
-            // Style blocks are removed by the same greedy rule as script blocks.
-            text = Regex.Replace(text, @"(<style>).*(</style>)", string.Empty, RegexOptions.IgnoreCase);
+            // Style blocks are removed by the same lazy rule as script blocks.
+            text = Regex.Replace(text, @"(<style>).*?(</style>)", string.Empty, RegexOptions.IgnoreCase);
 
             // insert tabs in spaces of <td> tags
             text = Regex.Replace(text, @"<( )*td([^>])*>", "\t", RegexOptions.IgnoreCase);

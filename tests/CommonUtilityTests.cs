@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using Xunit;
 
 namespace Ixmebex.EnterpriseLibrary.Common.Tests
@@ -79,6 +80,31 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
         public void BigFromDateFollowsTheMonthAndDayRules(int year, int month, int day, string expected)
         {
             Assert.Equal(expected, CommonUtility.BigFromDate(new DateTime(year, month, day)));
+        }
+
+        [Fact]
+        public void GetRandomStringDrawsTheWholeLibraryWithoutRepeats()
+        {
+            string drawn = CommonUtility.GetRandomString(CommonUtility.Library, 3000);
+            Assert.Equal(3000, drawn.Length);
+            Assert.Contains('Z', drawn);
+            Assert.Contains('1', drawn);
+            for (int i = 1; i < drawn.Length; i++)
+            {
+                Assert.NotEqual(drawn[i - 1], drawn[i]);
+            }
+            string two = CommonUtility.GetRandomString(new[] { 'a', 'b' }, 9);
+            Assert.True(two == "ababababa" || two == "babababab", two);
+        }
+
+        [Fact]
+        public void GetCodePageWritesTwoHexDigitsPerByte()
+        {
+            Assert.Equal("41002d4e", CommonUtility.GetCodePage(Encoding.Unicode, "A中"));
+            Assert.Equal("41e4b8ad", CommonUtility.GetCodePage(Encoding.UTF8, "A中"));
+            Assert.Equal("41d6d0", CommonUtility.GetCodePage(Encoding.GetEncoding("gb2312"), "A中"));
+            Assert.Equal("41d6d0", CommonUtility.GetCodePage(Encoding.GetEncoding(20936), "A中"));
+            Assert.Equal("41a4a4", CommonUtility.GetCodePage(Encoding.GetEncoding(950), "A中"));
         }
     }
 }

@@ -12,5 +12,12 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
             Assert.Equal("Provider=MicroSoft.Jet.OleDb.4.0; Data Source=/data/a.xls; Extended Properties=Excel 8.0", ConnectionString.ForXls("/data/a.xls"));
             Assert.Equal("Driver={Microsoft Visual FoxPro Driver}; SourceType=DBF; SourceDB=/data", ConnectionString.ForDbf("/data"));
         }
+
+        [Fact]
+        public void GetDbnameForSqlReadsTheCatalogThatForSqlWrites()
+        {
+            Assert.Equal("db", ConnectionString.GetDbnameForSql(ConnectionString.ForSql(".", "db", "sa", "pw")));
+            Assert.Equal("db", ConnectionString.GetDbnameForSql("Data Source=.;Initial Catalog=db"));
+        }
     }
 }

@@ -24,6 +24,14 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
         }
 
         [Fact]
+        public void GetTextFromHtml2RemovesEachBlockAndKeepsLayout()
+        {
+            string html = "<html><head><title>T</title></head><body><p>A</p><script>x</script><p>B&nbsp;&lt;1&gt;</p>"
+                + "<style>s</style><p>C</p><STYLE>t</STYLE><ul><li>D<li>E</ul>F<br>G<table><tr><td>1<td>2</table>&copy;&trade;&amp;</body></html>";
+            Assert.Equal("\r\rA\r\rB <1>\r\rC\rD\rEF\rG\r\r\t1\t2(c)(tm)", HtmlUtility.GetTextFromHtml2(html));
+        }
+
+        [Fact]
         public void AssemblyHelperReadsAttributesAndFallsBackToFileName()
         {
             AssemblyHelper helper = new AssemblyHelper(typeof(ListHtmlAssemblyTests).Assembly);

@@ -18,7 +18,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
         {
             // Values are joined as given, with no quoting. A value that contains ';' would split
             // into extra keywords.
-            return "Server=" + server + "; Database=" + databaseName + "; User Id=" + userId + "; Password=" + userPwd;
+            return "Server=" + server + "; Initial Catalog=" + databaseName + "; User Id=" + userId + "; Password=" + userPwd;
         }
 
         /// <summary>
@@ -61,9 +61,9 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
             // This expects an "Initial Catalog=" style key. If "Catalog=" is absent, IndexOf
             // returns -1 and parsing starts at index 7.
             string tmp = connectionString.Substring(connectionString.IndexOf("Catalog=") + "Catalog=".Length);
-            // The value must be followed by ';'. A catalog that ends the string makes IndexOf
-            // return -1, and Substring throws.
-            return tmp.Substring(0, tmp.IndexOf(";"));
+            // The value ends at the next ';', or at the end of the string.
+            int end = tmp.IndexOf(";");
+            return end < 0 ? tmp : tmp.Substring(0, end);
         }
     }
 }
