@@ -34,6 +34,25 @@ namespace Ixmebex.EnterpriseLibrary.Common
         }
 		
 		/// <summary>
+		/// 只提供代码页20936的编码提供程序。CodePagesEncodingProvider在Mono下查询默认代码页时
+		/// 调用Windows的kernel32而抛出异常，所以其余代码页仍由框架自己提供
+		/// </summary>
+		private class Gb20936EncodingProvider : EncodingProvider
+		{
+			public override Encoding GetEncoding(int codepage)
+			{
+				return codepage == 20936 ? CodePagesEncodingProvider.Instance.GetEncoding(codepage) : null;
+			}
+
+			public override Encoding GetEncoding(string name)
+			{
+				return null;
+			}
+		}
+
+		private static readonly EncodingProvider _Gb20936Provider = new Gb20936EncodingProvider();
+
+		/// <summary>
 		/// 将字符串以指定的编码格式转化为16进制字符串
 		/// </summary>
 		/// <param name="input">初始字符串</param>
@@ -41,7 +60,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 		public static string GetCodePage(Encoding encoding,string input)
 		{
 			// Mono 没有代码页20936，由System.Text.Encoding.CodePages提供
-			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+			Encoding.RegisterProvider(_Gb20936Provider);
 			Encoding unicode=Encoding.Unicode;
 			Encoding utf8=Encoding.UTF8;
 			// The returned hex depends on which instance is passed in. It must be the same

@@ -105,6 +105,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
             Assert.Equal("41d6d0", CommonUtility.GetCodePage(Encoding.GetEncoding("gb2312"), "A中"));
             Assert.Equal("41d6d0", CommonUtility.GetCodePage(Encoding.GetEncoding(20936), "A中"));
             Assert.Equal("41a4a4", CommonUtility.GetCodePage(Encoding.GetEncoding(950), "A中"));
+            Assert.Equal(Encoding.Default.CodePage, Encoding.GetEncoding(0).CodePage);
         }
     }
 }
