@@ -78,13 +78,10 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     {
         found = def == NULL ? "" : (char *)def;
     }
-    count = size > 0 ? (int)strlen(found) : 0;
-    if (count > size - 1)
-    {
-        count = size - 1;
-    }
+    count = 0;
     if (size > 0)
     {
+        count = (int)strlen(found) < size - 1 ? (int)strlen(found) : size - 1;
         memcpy(buffer, found, count);
         buffer[count] = '\0';
     }

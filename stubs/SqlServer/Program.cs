@@ -49,7 +49,6 @@ namespace Ixmebex.EnterpriseLibrary.Common.Stubs
             {
                 NetworkStream stream = client.GetStream();
                 string database = "master";
-                uint version = 0;
                 byte type;
                 byte[] message;
                 while ((message = Receive(stream, out type)) != null)
@@ -60,13 +59,12 @@ namespace Ixmebex.EnterpriseLibrary.Common.Stubs
                     }
                     else if (type == Login7)
                     {
-                        version = BitConverter.ToUInt32(message, 4);
                         int offset = BitConverter.ToUInt16(message, 68), length = BitConverter.ToUInt16(message, 70);
                         if (length > 0)
                         {
                             database = Encoding.Unicode.GetString(message, offset, length * 2);
                         }
-                        Send(stream, LoginResponse(version));
+                        Send(stream, LoginResponse(BitConverter.ToUInt32(message, 4)));
                     }
                     else if (type == SqlBatch)
                     {
