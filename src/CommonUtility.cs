@@ -222,7 +222,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                     // U+3000 is the full-width (ideographic) space.
                     chars[i] = (char)12288;
                 }
-                else if (chars[i] < 127)
+                else if (chars[i] > 32 && chars[i] < 127)
                 {
                     chars[i] = (char)(chars[i] + 65248);
                 }
@@ -310,7 +310,12 @@ namespace Ixmebex.EnterpriseLibrary.Common
 	        smtpClient.Credentials = new NetworkCredential(fromUsername, fromPassword);
             smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
             smtpClient.Host = "smtp." + message.From.Host;
-            smtpClient.Send(message);
+            // The message and the client are disposed also when Send throws.
+            using (message)
+            using (smtpClient)
+            {
+                smtpClient.Send(message);
+            }
         }
 
         /// <summary>
@@ -337,7 +342,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                 foreach (Attachment attachment in attachments)
                 {
                     // The attachments are added to the message, not copied. The caller's
-                    // Attachment objects are used as is.
+                    // Attachment objects are used as is, and are disposed with the message.
                     message.Attachments.Add(attachment);
                 }
             }
@@ -345,7 +350,12 @@ namespace Ixmebex.EnterpriseLibrary.Common
             smtpClient.Credentials = new NetworkCredential(fromUsername, fromPassword);
             smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
             smtpClient.Host = "smtp." + message.From.Host;
-            smtpClient.Send(message);
+            // The message, its attachments and the client are disposed also when Send throws.
+            using (message)
+            using (smtpClient)
+            {
+                smtpClient.Send(message);
+            }
         }
 
         /// <summary>
@@ -358,25 +368,23 @@ namespace Ixmebex.EnterpriseLibrary.Common
         {
 			completed=0;
             WebRequest wreq = WebRequest.Create(requestUriString);
-            WebResponse wresp = wreq.GetResponse();
-            Stream stream1 = wresp.GetResponseStream();
+            // The response, its stream and the file are closed also when a read or write throws.
+            using (WebResponse wresp = wreq.GetResponse())
+            using (Stream stream1 = wresp.GetResponseStream())
             // FileMode.Create truncates an existing file at the path.
-            Stream stream2 = new FileStream(path, FileMode.Create);
-		    byte[] buff = new byte[1024];
-            int length;
-		    // The final read of 0 still writes 0 bytes. completed ends at the total byte count.
-		    do
-		    {
-                length = stream1.Read(buff, 0, buff.Length);
-                stream2.Write(buff, 0, length);
-                completed += length;
-            } while (length>0);   
-			stream2.Flush();
-            stream2.Close();
-			stream2.Dispose();
-            stream1.Close();
-			stream1.Dispose();
-			wresp.Close();
+            using (Stream stream2 = new FileStream(path, FileMode.Create))
+            {
+                byte[] buff = new byte[1024];
+                int length;
+                // The final read of 0 still writes 0 bytes. completed ends at the total byte count.
+                do
+                {
+                    length = stream1.Read(buff, 0, buff.Length);
+                    stream2.Write(buff, 0, length);
+                    completed += length;
+                } while (length>0);
+                stream2.Flush();
+            }
             wreq.Abort();
         }
 		
@@ -549,6 +557,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 					else if(j >= 11)
 					{
 						rs = "";
+						smallstr = inword.Substring(i, 1);
 						word++;
 					}
 					else

@@ -25,7 +25,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 				"<script[\\w\\W]*?</script>",     //匹配script脚本
 				"<style[\\w\\W]*?</style>",       //匹配style样式
 				"<[/]?[\\w\\W]*?>",        //匹配html标签
-				"([\\r\\n])[\\s]+",   //去除换行符及其后的空白
+				"([\\r\\n])[\\s]+",   //将换行符及其后的空白替换为一个空格
 				"&(nbsp|#160);",      //空格
 				"&(iexcl|#161);",
 				"&(cent|#162);",
@@ -43,7 +43,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 				"",   // 匹配script脚本
 				"",   // 匹配style样式
 				"",   // 匹配html标签
-				"",   // 去除换行符及其后的空白
+				" ",  // 将换行符及其后的空白替换为一个空格
 				" ",  // 空格
 				"",
 				"",
@@ -112,7 +112,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
             text = Regex.Replace(text, @"<( )*td([^>])*>", "\t", RegexOptions.IgnoreCase);
 
             // insert line breaks in places of <BR> and <LI> tags
-            text = Regex.Replace(text, @"<( )*br( )*>", "\r", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<( )*br( )*(/)?( )*>", "\r", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"<( )*li( )*>", "\r", RegexOptions.IgnoreCase);
 
             // insert line paragraphs (double line breaks) in place
@@ -168,14 +168,11 @@ namespace Ixmebex.EnterpriseLibrary.Common
             // Remove redundant breaks and tabs
             string breaks = "\r\r\r";
             string tabs = "\t\t\t\t\t";
-            // Each pass collapses runs of one more character, and text shrinks as it goes. After
-            // the loop, runs are at most 2 breaks and 4 tabs.
-            for (int index = 0; index < text.Length; index++)
+            // Each pass shortens every longer run, until runs are at most 2 breaks and 4 tabs.
+            while (text.Contains(breaks) || text.Contains(tabs))
             {
                 text = text.Replace(breaks, "\r\r");
                 text = text.Replace(tabs, "\t\t\t\t");
-                breaks += "\r";
-                tabs += "\t";
             }
 
             return text;
@@ -190,21 +187,18 @@ namespace Ixmebex.EnterpriseLibrary.Common
         public static string GetHtmlFromUri(string requestUriString,Encoding encoding)
         {
             WebRequest wreq = WebRequest.Create(requestUriString);
-            WebResponse wresp = wreq.GetResponse();
-            Stream stream = wresp.GetResponseStream();
+            string html = string.Empty;
+            // The reader, stream and response are closed also when the read throws.
+            using (WebResponse wresp = wreq.GetResponse())
+            using (Stream stream = wresp.GetResponseStream())
             // The caller's encoding is used as given. Any charset in the response headers is
             // ignored.
-            StreamReader reader = new StreamReader(stream, encoding);
-            string html = string.Empty;
-            // The whole body is read into memory.
-            html = reader.ReadToEnd();
-            reader.Close();
-		    reader.Dispose();
-			stream.Close();
-			stream.Dispose();
-			wresp.Close();
-			// Abort after a completed read only releases the request. On an exception the reader
-			// and response are not closed.
+            using (StreamReader reader = new StreamReader(stream, encoding))
+            {
+                // The whole body is read into memory.
+                html = reader.ReadToEnd();
+            }
+			// Abort after a completed read only releases the request.
 			wreq.Abort(); 
 			return html;
         }

@@ -41,6 +41,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                 // int.MaxValue overflow the cast.
                 stream.Read(buffer, 0, (int)stream.Length);
             }
+            img.Dispose();
             return buffer;
         }
         /// <summary>
@@ -256,6 +257,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                     ep.Param[0] = new EncoderParameter(Encoder.Quality, quality);
                     sourceImage.Save(savePath, imageCodecInfo, ep);
                     ep.Dispose();
+                    imageAttributes.Dispose();
                     g.Dispose();
                 }
             }
@@ -357,6 +359,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                     ep.Param[0] = new EncoderParameter(Encoder.Quality, quality);
                     sourceImage.Save(savePath, imageCodecInfo, ep);
                     ep.Dispose();
+                    imageAttributes.Dispose();
                     g.Dispose();
                 }
             }

@@ -33,6 +33,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
             Assert.Equal("ａ\u3000Ｚ９", wide);
             Assert.Equal("a Z9", CommonUtility.ToDBC(wide));
             Assert.Equal("中", CommonUtility.ToDBC(CommonUtility.ToSBC("中")));
+            Assert.Equal("ａ\tｂ\n", CommonUtility.ToSBC("a\tb\n"));
         }
 
         [Fact]
@@ -60,6 +61,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
         [Theory]
         [InlineData("123456789.12", "壹亿贰仟叁佰肆拾伍万陆仟柒佰捌拾玖元壹角贰分")]
         [InlineData("100020003.05", "壹亿零贰万零叁元零伍分")]
+        [InlineData("112300000", "壹亿壹仟贰佰叁拾万元整")]
         [InlineData("1203.5", "壹仟贰佰零叁元伍角整")]
         [InlineData("50000", "伍万元整")]
         [InlineData("0", "零元整")]

@@ -21,6 +21,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
             string html = "<html><head><style>p{color:red}</style><SCRIPT>var x=\"<b>\";</SCRIPT></head>"
                 + "<body><p>Hello</p> <b>世界</b><script>y()</script></body></html>";
             Assert.Equal("Hello 世界", HtmlUtility.GetTextFromHtml1(html));
+            Assert.Equal("Hello world", HtmlUtility.GetTextFromHtml1("<p>Hello\r\n    world</p>"));
         }
 
         [Fact]
@@ -29,6 +30,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
             string html = "<html><head><title>T</title></head><body><p>A</p><script>x</script><p>B&nbsp;&lt;1&gt;</p>"
                 + "<style>s</style><p>C</p><STYLE>t</STYLE><ul><li>D<li>E</ul>F<br>G<table><tr><td>1<td>2</table>&copy;&trade;&amp;</body></html>";
             Assert.Equal("\r\rA\r\rB <1>\r\rC\rD\rEF\rG\r\r\t1\t2(c)(tm)", HtmlUtility.GetTextFromHtml2(html));
+            Assert.Equal("A\rB\rC", HtmlUtility.GetTextFromHtml2("A<br/>B<br />C"));
         }
 
         [Fact]
