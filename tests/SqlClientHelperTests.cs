@@ -33,6 +33,19 @@ namespace Ixmebex.EnterpriseLibrary.Common.Tests
         }
 
         [Fact]
+        public void FailingCommandsCloseTheirConnection()
+        {
+            // With a pool of one, a connection left open by a failing call makes the next call
+            // time out waiting for the pool instead of reaching the server.
+            SqlClientHelper helper = new SqlClientHelper(_Helper.ConnectionString + "; Max Pool Size=1; Connect Timeout=2");
+            Assert.Throws<SqlException>(() => helper.ExecuteScalar("SELECT * FROM missing"));
+            Assert.Throws<SqlException>(() => helper.ExecuteNonQuery("DELETE FROM missing"));
+            Assert.Throws<SqlException>(() => helper.ExecuteReader("SELECT * FROM missing"));
+            Assert.Throws<SqlException>(() => helper.ExecuteDataSet("SELECT * FROM missing"));
+            Assert.Equal(0L, helper.ExecuteScalar("SELECT COUNT(*) FROM goods"));
+        }
+
+        [Fact]
         public void ExecuteReaderClosesItsConnectionWithTheReader()
         {
             _Helper.ExecuteNonQuery("INSERT INTO goods VALUES (1, '苹果', 2.5), (2, NULL, 3)");

@@ -49,12 +49,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			OdbcConnection cn=GetConnection();
 			// Each call opens its own connection, so separate calls never share a transaction.
 			cn.Open();
-			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
-			object result=cmd.ExecuteScalar();
-			// Close is skipped when the command throws, so the connection stays open until it is
-			// collected.
-			cn.Close();
-			return result;
+			try
+			{
+				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+				object result=cmd.ExecuteScalar();
+				return result;
+			}
+			finally
+			{
+				// Close runs also when the command throws.
+				cn.Close();
+			}
 		}
 
 		/// <summary>
@@ -66,12 +71,18 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			OdbcConnection cn=GetConnection();
 			cn.Open();
-			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
-			// The result is the driver's affected-row count. For statements that report none this
-			// can be -1.
-			int flag=cmd.ExecuteNonQuery();
-			cn.Close();
-			return flag;
+			try
+			{
+				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+				// The result is the driver's affected-row count. For statements that report none this
+				// can be -1.
+				int flag=cmd.ExecuteNonQuery();
+				return flag;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 
 		/// <summary>
@@ -83,11 +94,19 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			OdbcConnection cn=GetConnection();
 			cn.Open();
-			OdbcCommand cmd=new OdbcCommand(cmdText,cn);
-			// The connection stays open for the reader's lifetime. Closing the reader closes it,
-			// so the caller must close the reader.
-			OdbcDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-			return result;
+			try
+			{
+				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
+				// The connection stays open for the reader's lifetime. Closing the reader closes it,
+				// so the caller must close the reader.
+				OdbcDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
+				return result;
+			}
+			catch
+			{
+				cn.Close();
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -98,14 +117,20 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		public DataSet ExecuteDataSet(string cmdText)
 		{
 			OdbcConnection cn=GetConnection();
-			// Fill would open and close the connection itself. Opening it first means it is left
-			// open if Fill throws.
+			// Fill would open and close the connection itself. Opening it first means it stays
+			// open until the Close below, which runs also if Fill throws.
 			cn.Open();
-			OdbcDataAdapter cmd=new OdbcDataAdapter(cmdText,cn);
-			DataSet result=new DataSet();
-			cmd.Fill(result);
-			cn.Close();
-			return result;
+			try
+			{
+				OdbcDataAdapter cmd=new OdbcDataAdapter(cmdText,cn);
+				DataSet result=new DataSet();
+				cmd.Fill(result);
+				return result;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 	}
 }

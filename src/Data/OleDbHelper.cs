@@ -50,11 +50,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			OleDbConnection cn=GetConnection();
 			// A new connection per call means no state or transaction carries between calls.
 			cn.Open();
-			OleDbCommand cmd=new OleDbCommand(cmdText,cn);
-			object result=cmd.ExecuteScalar();
-			// The connection is closed only on success. An exception skips Close.
-			cn.Close();
-			return result;
+			try
+			{
+				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
+				object result=cmd.ExecuteScalar();
+				return result;
+			}
+			finally
+			{
+				// The connection is closed also when the command throws.
+				cn.Close();
+			}
 		}
 
 		/// <summary>
@@ -66,11 +72,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			OleDbConnection cn=GetConnection();
 			cn.Open();
-			OleDbCommand cmd=new OleDbCommand(cmdText,cn);
-			// The count can be -1 for commands the provider does not count.
-			int flag=cmd.ExecuteNonQuery();
-			cn.Close();
-			return flag;
+			try
+			{
+				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
+				// The count can be -1 for commands the provider does not count.
+				int flag=cmd.ExecuteNonQuery();
+				return flag;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 
 		/// <summary>
@@ -82,11 +94,19 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			OleDbConnection cn=GetConnection();
 			cn.Open();
-			OleDbCommand cmd=new OleDbCommand(cmdText,cn);
-			// CloseConnection ties the connection to the reader. The caller must close or dispose
-			// the reader to release it.
-			OleDbDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-			return result;
+			try
+			{
+				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
+				// CloseConnection ties the connection to the reader. The caller must close or dispose
+				// the reader to release it.
+				OleDbDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
+				return result;
+			}
+			catch
+			{
+				cn.Close();
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -100,11 +120,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			// The adapter leaves an already-open connection open, so this method's Close is what
 			// releases it.
 			cn.Open();
-			OleDbDataAdapter cmd=new OleDbDataAdapter(cmdText,cn);
-			DataSet result=new DataSet();
-			cmd.Fill(result);
-			cn.Close();
-			return result;
+			try
+			{
+				OleDbDataAdapter cmd=new OleDbDataAdapter(cmdText,cn);
+				DataSet result=new DataSet();
+				cmd.Fill(result);
+				return result;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 
 		/// <summary>

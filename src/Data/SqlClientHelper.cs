@@ -50,11 +50,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			// A separate pooled connection is used per call, so session settings do not survive
 			// between calls.
 			cn.Open();
-			SqlCommand cmd=new SqlCommand(cmdText,cn);
-			object result=cmd.ExecuteScalar();
-			// Close runs only when ExecuteScalar succeeds.
-			cn.Close();
-			return result;
+			try
+			{
+				SqlCommand cmd=new SqlCommand(cmdText,cn);
+				object result=cmd.ExecuteScalar();
+				return result;
+			}
+			finally
+			{
+				// Close runs also when ExecuteScalar throws.
+				cn.Close();
+			}
 		}
 		
         /// <summary>
@@ -66,11 +72,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			SqlConnection cn=GetConnection();
 			cn.Open();
-			SqlCommand cmd=new SqlCommand(cmdText,cn);
-			// SET NOCOUNT ON in the batch makes this return -1.
-			int flag=cmd.ExecuteNonQuery();
-			cn.Close();
-			return flag;
+			try
+			{
+				SqlCommand cmd=new SqlCommand(cmdText,cn);
+				// SET NOCOUNT ON in the batch makes this return -1.
+				int flag=cmd.ExecuteNonQuery();
+				return flag;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 
 		/// <summary>
@@ -82,11 +94,19 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		{
 			SqlConnection cn=GetConnection();
 			cn.Open();
-			SqlCommand cmd=new SqlCommand(cmdText,cn);
-			// The reader owns the connection via CloseConnection. Leaving the reader unclosed
-			// holds a pooled connection.
-			SqlDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-			return result;
+			try
+			{
+				SqlCommand cmd=new SqlCommand(cmdText,cn);
+				// The reader owns the connection via CloseConnection. Leaving the reader unclosed
+				// holds a pooled connection.
+				SqlDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
+				return result;
+			}
+			catch
+			{
+				cn.Close();
+				throw;
+			}
 		}
 		
 		/// <summary>
@@ -100,11 +120,17 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			// Because the connection is pre-opened, Fill leaves it open and Close is required
 			// afterwards.
 			cn.Open();
-			SqlDataAdapter cmd=new SqlDataAdapter(cmdText,cn);
-			DataSet result=new DataSet();
-			cmd.Fill(result);
-			cn.Close();
-			return result;
+			try
+			{
+				SqlDataAdapter cmd=new SqlDataAdapter(cmdText,cn);
+				DataSet result=new DataSet();
+				cmd.Fill(result);
+				return result;
+			}
+			finally
+			{
+				cn.Close();
+			}
 		}
 	}
 }
