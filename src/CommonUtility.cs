@@ -67,12 +67,12 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			// encoding these lookups return, or the result is empty.
 			Encoding gb2312=Encoding.GetEncoding("gbk");
 			Encoding gb20936=Encoding.GetEncoding(20936);
-			Encoding bigl=Encoding.GetEncoding(950);
+			Encoding big5=Encoding.GetEncoding(950);
 			byte[] unicodeBytes=unicode.GetBytes(input);
 			byte[] utf8Bytes=Encoding.Convert(unicode,utf8,unicodeBytes);
 			byte[] gb2312Bytes=Encoding.Convert(unicode,gb2312,unicodeBytes);
 			byte[] gb20936Bytes=Encoding.Convert(unicode,gb20936,unicodeBytes);
-			byte[] biglBytes=Encoding.Convert(unicode,bigl,unicodeBytes);
+			byte[] big5Bytes=Encoding.Convert(unicode,big5,unicodeBytes);
 			string str=string.Empty;
 			if(encoding==unicode)
 			{
@@ -102,9 +102,9 @@ namespace Ixmebex.EnterpriseLibrary.Common
 					str+=b.ToString("x2");
 				}
 			}
-			else if(encoding==bigl)
+			else if(encoding==big5)
 			{
-				foreach (byte b in biglBytes)
+				foreach (byte b in big5Bytes)
 				{
 					str+=b.ToString("x2");
 				}
@@ -370,20 +370,20 @@ namespace Ixmebex.EnterpriseLibrary.Common
             WebRequest wreq = WebRequest.Create(requestUriString);
             // The response, its stream and the file are closed also when a read or write throws.
             using (WebResponse wresp = wreq.GetResponse())
-            using (Stream stream1 = wresp.GetResponseStream())
+            using (Stream responseStream = wresp.GetResponseStream())
             // FileMode.Create truncates an existing file at the path.
-            using (Stream stream2 = new FileStream(path, FileMode.Create))
+            using (Stream fileStream = new FileStream(path, FileMode.Create))
             {
                 byte[] buff = new byte[1024];
                 int length;
                 // The final read of 0 still writes 0 bytes. completed ends at the total byte count.
                 do
                 {
-                    length = stream1.Read(buff, 0, buff.Length);
-                    stream2.Write(buff, 0, length);
+                    length = responseStream.Read(buff, 0, buff.Length);
+                    fileStream.Write(buff, 0, length);
                     completed += length;
                 } while (length>0);
-                stream2.Flush();
+                fileStream.Flush();
             }
             wreq.Abort();
         }
@@ -461,14 +461,14 @@ namespace Ixmebex.EnterpriseLibrary.Common
         /// <returns>格式化之后的值,不能读入的显示为"."，填涂错误的显示为">"</returns>
         public static char[] OmrParse(char[] value, int[] length, char filled, params char[] library)
         {
-            string z = new string(library);
+            string libraryText = new string(library);
             string str = new string(value);
             StringBuilder sb = new StringBuilder();
             int index = 0;
             for (int i = 0; i < length.Length; i++)
             {
                 // The library must hold at least as many characters as the longest group.
-                sb.Append(OmrParse(str.Substring(index, length[i]), z.Substring(0, length[i]), filled));
+                sb.Append(OmrParse(str.Substring(index, length[i]), libraryText.Substring(0, length[i]), filled));
                 index += length[i];
             }
             return sb.ToString().ToCharArray();
@@ -484,13 +484,13 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			// 将阿拉伯数字控制在指定的长度范围内
 			string digt="零壹贰叁肆伍陆柒捌玖";
 			string inword="万仟佰拾亿仟佰拾万仟佰拾元角分";
-			string sign="";
+			string digit="";
 			string rs="";
 			string str="";
 			int i,j;
 			string resultstr="";
 			string smallstr="";
-			int word=0;
+			int zeroCount=0;
 			// The sign is dropped and the value is rounded to cents, so -12.345 becomes 12.34
 			// (banker's rounding).
 			input=Math.Round(Math.Abs(input),2);
@@ -507,64 +507,64 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			inword=inword.Substring(15-j);
 			for (i = 0; i < j; i++)
 			{
-				sign = str.Substring(i, 1);
-				int x=Convert.ToInt32(sign);
+				digit = str.Substring(i, 1);
+				int x=Convert.ToInt32(digit);
 				// Positions j-3, j-7, j-11 and j-15 are the 元, 万, 亿 and top 万 units. These are
 				// written even when their digit is zero.
 				if(i != (j - 3) && i != (j - 7) && i != (j - 11) && i != (j - 15))
 				{
-					if(sign == "0")
+					if(digit == "0")
 					{
 						rs = "";
 						smallstr = "";
-						// word counts consecutive zeros, so a later nonzero digit is prefixed with
+						// zeroCount counts consecutive zeros, so a later nonzero digit is prefixed with
 						// a single "零".
-						word++;
+						zeroCount++;
 					}
-					else if((sign != "0") && (word != 0))
+					else if((digit != "0") && (zeroCount != 0))
 					{
 						rs = "零" + digt.Substring(x,1);
 						smallstr = inword.Substring(i, 1);
-						word=0;
+						zeroCount=0;
 					}
 					else
 					{
 						rs = digt.Substring(x,1);
 						smallstr = inword.Substring(i, 1);
-						word=0;
+						zeroCount=0;
 					}
 				}
 				else
 				{
-					if((sign != "0")&&(word != 0))
+					if((digit != "0")&&(zeroCount != 0))
 					{
 						rs="零" + digt.Substring(x,1);
 						smallstr = inword.Substring(i, 1);
-						word = 0;
+						zeroCount = 0;
 					}
-					else if((sign != "0")&&(word==0))
+					else if((digit != "0")&&(zeroCount==0))
 					{
 						rs = digt.Substring(x,1);
 						smallstr = inword.Substring(i, 1);
-						word = 0;
+						zeroCount = 0;
 					}
-					else if((sign == "0")&&(word>=3))
+					else if((digit == "0")&&(zeroCount>=3))
 					{
 						rs = "";
 						smallstr = "";
-						word++;
+						zeroCount++;
 					}
 					else if(j >= 11)
 					{
 						rs = "";
 						smallstr = inword.Substring(i, 1);
-						word++;
+						zeroCount++;
 					}
 					else
 					{
 						rs = "";
 						smallstr = inword.Substring(i, 1);
-						word++;
+						zeroCount++;
 					}
 				}
 
@@ -576,7 +576,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 				}
 				resultstr += rs + smallstr;
 				// A trailing zero cent adds "整". Example: 1203.5 gives 壹仟贰佰零叁元伍角整.
-				if(i == j - 1 && sign == "0")
+				if(i == j - 1 && digit == "0")
 				{
 					resultstr += '整';
 				}

@@ -527,33 +527,31 @@ namespace Ixmebex.EnterpriseLibrary.Common
                     {
                         if (sourceImage.Width != sourceImage.Height)
                         {
-                            Rectangle DestRect = new Rectangle(0, 0, 0, 0);
                             Rectangle SrcRect = new Rectangle(0, 0, 0, 0);
+                            Rectangle DestRect = new Rectangle(0, 0, 0, 0);
 
                             if (sourceImage.Width > sourceImage.Height)
                             {
                                 imgGap = new Bitmap(sourceImage.Height, sourceImage.Height);
                                 grpImgGap = Graphics.FromImage(imgGap);
 
-                                // The variable names are swapped: DestRect is the centre region
-                                // read from the source and SrcRect is where it lands in imgGap,
-                                // matching the DrawImage(image, dest, src) argument order.
-                                // Example: 800x600 reads x 100..700.
-                                DestRect = new Rectangle((sourceImage.Width - sourceImage.Height) / 2, 0, sourceImage.Height, sourceImage.Height);
-                                SrcRect = new Rectangle(0, 0, sourceImage.Height, sourceImage.Height);
+                                // SrcRect is the centre square read from the source and DestRect
+                                // is where it lands in imgGap. Example: 800x600 reads x 100..700.
+                                SrcRect = new Rectangle((sourceImage.Width - sourceImage.Height) / 2, 0, sourceImage.Height, sourceImage.Height);
+                                DestRect = new Rectangle(0, 0, sourceImage.Height, sourceImage.Height);
                             }
                             else
                             {
                                 imgGap = new Bitmap(sourceImage.Width, sourceImage.Width);
                                 grpImgGap = Graphics.FromImage(imgGap);
 
-                                DestRect = new Rectangle(0, (sourceImage.Height - sourceImage.Width) / 2, sourceImage.Width, sourceImage.Width);
-                                SrcRect = new Rectangle(0, 0, sourceImage.Width, sourceImage.Width);
+                                SrcRect = new Rectangle(0, (sourceImage.Height - sourceImage.Width) / 2, sourceImage.Width, sourceImage.Width);
+                                DestRect = new Rectangle(0, 0, sourceImage.Width, sourceImage.Width);
                             }
                             grpImgGap.InterpolationMode = InterpolationMode.HighQualityBicubic;
                             grpImgGap.SmoothingMode = SmoothingMode.HighQuality;
                             grpImgGap.Clear(Color.White);
-                            grpImgGap.DrawImage(sourceImage, SrcRect, DestRect, GraphicsUnit.Pixel);
+                            grpImgGap.DrawImage(sourceImage, DestRect, SrcRect, GraphicsUnit.Pixel);
                         }
                         else
                         {
@@ -579,8 +577,8 @@ namespace Ixmebex.EnterpriseLibrary.Common
                     }
                     else
                     {
-                        Rectangle DestRect = new Rectangle(0, 0, 0, 0);
                         Rectangle SrcRect = new Rectangle(0, 0, 0, 0);
+                        Rectangle DestRect = new Rectangle(0, 0, 0, 0);
 
                         // The source is relatively taller than the target, so full width is kept
                         // and a centred band of height Width/wh2 is cut. Example: 600x800 to
@@ -590,15 +588,15 @@ namespace Ixmebex.EnterpriseLibrary.Common
                             imgGap = new Bitmap(sourceImage.Width, (int)Math.Floor(sourceImage.Width / wh2));
                             grpImgGap = Graphics.FromImage(imgGap);
 
-                            DestRect.X = 0;
-                            DestRect.Y = (int)Math.Floor((sourceImage.Height - (sourceImage.Width / wh2)) / 2);
-                            DestRect.Width = sourceImage.Width;
-                            DestRect.Height = (int)Math.Floor(sourceImage.Width / wh2);
-
                             SrcRect.X = 0;
-                            SrcRect.Y = 0;
+                            SrcRect.Y = (int)Math.Floor((sourceImage.Height - (sourceImage.Width / wh2)) / 2);
                             SrcRect.Width = sourceImage.Width;
                             SrcRect.Height = (int)Math.Floor(sourceImage.Width / wh2);
+
+                            DestRect.X = 0;
+                            DestRect.Y = 0;
+                            DestRect.Width = sourceImage.Width;
+                            DestRect.Height = (int)Math.Floor(sourceImage.Width / wh2);
                         }
                         else
                         {
@@ -609,20 +607,20 @@ namespace Ixmebex.EnterpriseLibrary.Common
                             imgGap = new Bitmap((int)Math.Floor(sourceImage.Height * wh2), sourceImage.Height);
                             grpImgGap = Graphics.FromImage(imgGap);
 
-                            DestRect.X = (int)Math.Floor((sourceImage.Width - (sourceImage.Height * wh2)) / 2);
-                            DestRect.Y = 0;
-                            DestRect.Width = (int)Math.Floor(sourceImage.Height * wh2);
-                            DestRect.Height = sourceImage.Height;
-
-                            SrcRect.X = 0;
+                            SrcRect.X = (int)Math.Floor((sourceImage.Width - (sourceImage.Height * wh2)) / 2);
                             SrcRect.Y = 0;
                             SrcRect.Width = (int)Math.Floor(sourceImage.Height * wh2);
                             SrcRect.Height = sourceImage.Height;
+
+                            DestRect.X = 0;
+                            DestRect.Y = 0;
+                            DestRect.Width = (int)Math.Floor(sourceImage.Height * wh2);
+                            DestRect.Height = sourceImage.Height;
                         }
                         grpImgGap.InterpolationMode = InterpolationMode.HighQualityBicubic;
                         grpImgGap.SmoothingMode = SmoothingMode.HighQuality;
                         grpImgGap.Clear(Color.White);
-                        grpImgGap.DrawImage(sourceImage, SrcRect, DestRect, GraphicsUnit.Pixel);
+                        grpImgGap.DrawImage(sourceImage, DestRect, SrcRect, GraphicsUnit.Pixel);
 
                         Image ImgThumb = new Bitmap(targetSize.Width, targetSize.Height);
                         Graphics Grp_ImgThumb = Graphics.FromImage(ImgThumb);

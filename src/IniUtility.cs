@@ -13,7 +13,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
         [DllImport("kernel32")]
         private static extern long WritePrivateProfileString(string section, string key, string value, string path);
         [DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string fey, string def, StringBuilder retVal, int size, string path);
+        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string path);
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section, string key, string defVal, Byte[] retVal, int size, string path);
 
