@@ -616,9 +616,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 		/// <returns>大写年份</returns>
 		public static string BigFromYear(int year)
 		{
-			string result = string.Empty;
-			result = BigFromInt(year);
-			return result;
+			return BigFromInt(year);
 		}
 
 		/// <summary>

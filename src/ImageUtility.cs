@@ -431,7 +431,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                 }
                 else
                 {
-                    double wh = (double)sourceImage.Width / (double)sourceImage.Height;
+                    double wh = (double)sourceImage.Width / sourceImage.Height;
                     // Height follows the source aspect and is truncated. Example: 1000x750 to
                     // width 200 gives wh 1.333 and height 150.
                     targetSize.Height = (int)(targetSize.Width / wh);
@@ -475,7 +475,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
                 }
                 else
                 {
-                    double wh = (double)sourceImage.Width / (double)sourceImage.Height;
+                    double wh = (double)sourceImage.Width / sourceImage.Height;
                     // Example: 1000x750 to height 150 gives width (int)(150*1.333) = 200.
                     targetSize.Width = (int)(targetSize.Height * wh);
 
@@ -496,8 +496,8 @@ namespace Ixmebex.EnterpriseLibrary.Common
             }
             if (targetSize.Width != 0 && targetSize.Height != 0)
             {
-                double wh = (double)sourceImage.Width / (double)sourceImage.Height;
-                double wh2 = (double)targetSize.Width / (double)targetSize.Height;
+                double wh = (double)sourceImage.Width / sourceImage.Height;
+                double wh2 = (double)targetSize.Width / targetSize.Height;
 
                 // An exact double equality; ratios that differ only by rounding take the crop path
                 // below.

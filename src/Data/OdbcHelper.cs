@@ -35,8 +35,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		public OdbcConnection GetConnection()
 		{
 			// The connection is returned unopened. The caller owns opening and disposing it.
-			OdbcConnection cn=new OdbcConnection(this._ConnectionString);
-			return cn;
+			return new OdbcConnection(this._ConnectionString);
 		}
 
 		/// <summary>
@@ -52,8 +51,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			try
 			{
 				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
-				object result=cmd.ExecuteScalar();
-				return result;
+				return cmd.ExecuteScalar();
 			}
 			finally
 			{
@@ -76,8 +74,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
 				// The result is the driver's affected-row count. For statements that report none this
 				// can be -1.
-				int flag=cmd.ExecuteNonQuery();
-				return flag;
+				return cmd.ExecuteNonQuery();
 			}
 			finally
 			{
@@ -99,8 +96,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 				OdbcCommand cmd=new OdbcCommand(cmdText,cn);
 				// The connection stays open for the reader's lifetime. Closing the reader closes it,
 				// so the caller must close the reader.
-				OdbcDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return result;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch
 			{

@@ -36,8 +36,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		public OleDbConnection GetConnection()
 		{
 			// The connection is returned unopened. Callers using the Execute methods never see it.
-			OleDbConnection cn=new OleDbConnection(this._ConnectionString);
-			return cn;
+			return new OleDbConnection(this._ConnectionString);
 		}
 
 		/// <summary>
@@ -53,8 +52,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			try
 			{
 				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
-				object result=cmd.ExecuteScalar();
-				return result;
+				return cmd.ExecuteScalar();
 			}
 			finally
 			{
@@ -76,8 +74,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			{
 				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
 				// The count can be -1 for commands the provider does not count.
-				int flag=cmd.ExecuteNonQuery();
-				return flag;
+				return cmd.ExecuteNonQuery();
 			}
 			finally
 			{
@@ -99,8 +96,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 				OleDbCommand cmd=new OleDbCommand(cmdText,cn);
 				// CloseConnection ties the connection to the reader. The caller must close or dispose
 				// the reader to release it.
-				OleDbDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return result;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch
 			{

@@ -35,8 +35,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 		public SqlConnection GetConnection()
 		{
 			// The connection is returned unopened. Pooling is governed by the connection string.
-			SqlConnection cn=new SqlConnection(this._ConnectionString);
-			return cn;
+			return new SqlConnection(this._ConnectionString);
 		}
 
 		/// <summary>
@@ -53,8 +52,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			try
 			{
 				SqlCommand cmd=new SqlCommand(cmdText,cn);
-				object result=cmd.ExecuteScalar();
-				return result;
+				return cmd.ExecuteScalar();
 			}
 			finally
 			{
@@ -76,8 +74,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			{
 				SqlCommand cmd=new SqlCommand(cmdText,cn);
 				// SET NOCOUNT ON in the batch makes this return -1.
-				int flag=cmd.ExecuteNonQuery();
-				return flag;
+				return cmd.ExecuteNonQuery();
 			}
 			finally
 			{
@@ -99,8 +96,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 				SqlCommand cmd=new SqlCommand(cmdText,cn);
 				// The reader owns the connection via CloseConnection. Leaving the reader unclosed
 				// holds a pooled connection.
-				SqlDataReader result=cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return result;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch
 			{
