@@ -129,7 +129,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			// These are the weights for the 17 digits of the mod-11 check.
 			int[] W=new int[]{7,9,10,5,8,4,2,1,6,3,7,9,10,5,8,4,2};
 			int sum=0;
-			for(int i=0;i<17;i++)
+			for(int i=0;i<W.Length;i++)
 			{
 				sum+=int.Parse(id18.Substring(i,1))*W[i];
 			}
@@ -499,12 +499,12 @@ namespace Ixmebex.EnterpriseLibrary.Common
 			str=((long)(input*100)).ToString();
 			j=str.Length;
 			// 15 digits cover up to 9999999999999.99.
-			if (j>15)
+			if (j>inword.Length)
 			{
 				return "溢出";
 			}
 			// This right-aligns the unit string to the digits. With j = 6, the units are "仟佰拾元角分".
-			inword=inword.Substring(15-j);
+			inword=inword.Substring(inword.Length-j);
 			for (i = 0; i < j; i++)
 			{
 				digit = str.Substring(i, 1);

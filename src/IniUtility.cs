@@ -32,7 +32,7 @@ namespace Ixmebex.EnterpriseLibrary.Common
             StringBuilder temp = new StringBuilder(255);
             // Values longer than 254 characters are truncated, and a missing key or file gives an
             // empty string.
-            int i = GetPrivateProfileString(section, key, "", temp, 255, path);
+            GetPrivateProfileString(section, key, "", temp, temp.Capacity, path);
             return temp.ToString();
         }
         /// <summary>
@@ -41,9 +41,9 @@ namespace Ixmebex.EnterpriseLibrary.Common
         public static Byte[] ReadToByte(string path, string section, string key)
         {
             // Always returns the full 255-byte buffer; the bytes past the value's end are zero and
-            // the count in i is not used to trim them.
+            // the returned count is not used to trim them.
             Byte[] temp = new Byte[255];
-            int i = GetPrivateProfileString(section, key, "", temp, 255, path);
+            GetPrivateProfileString(section, key, "", temp, temp.Length, path);
             return temp;
         }
     }

@@ -23,7 +23,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.StringUtility
                 StringBuilder lpBuffer = new StringBuilder(255);
                 // If the path needs more space than the buffer holds, the API writes nothing and
                 // the property returns an empty string.
-                GetWindowsDirectory(lpBuffer, 255);
+                GetWindowsDirectory(lpBuffer, lpBuffer.Capacity);
                 return lpBuffer.ToString();
             }
         }
@@ -35,7 +35,7 @@ namespace Ixmebex.EnterpriseLibrary.Common.StringUtility
             get
             {
                 StringBuilder lpBuffer = new StringBuilder(255);
-                GetSystemDirectory(lpBuffer, 255);
+                GetSystemDirectory(lpBuffer, lpBuffer.Capacity);
                 return lpBuffer.ToString();
             }
         }
