@@ -118,9 +118,9 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			cn.Open();
 			try
 			{
-				OdbcDataAdapter cmd=new OdbcDataAdapter(cmdText,cn);
+				OdbcDataAdapter adapter=new OdbcDataAdapter(cmdText,cn);
 				DataSet result=new DataSet();
-				cmd.Fill(result);
+				adapter.Fill(result);
 				return result;
 			}
 			finally

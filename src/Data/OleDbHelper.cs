@@ -118,9 +118,9 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			cn.Open();
 			try
 			{
-				OleDbDataAdapter cmd=new OleDbDataAdapter(cmdText,cn);
+				OleDbDataAdapter adapter=new OleDbDataAdapter(cmdText,cn);
 				DataSet result=new DataSet();
-				cmd.Fill(result);
+				adapter.Fill(result);
 				return result;
 			}
 			finally

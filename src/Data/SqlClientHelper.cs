@@ -118,9 +118,9 @@ namespace Ixmebex.EnterpriseLibrary.Common.Data
 			cn.Open();
 			try
 			{
-				SqlDataAdapter cmd=new SqlDataAdapter(cmdText,cn);
+				SqlDataAdapter adapter=new SqlDataAdapter(cmdText,cn);
 				DataSet result=new DataSet();
-				cmd.Fill(result);
+				adapter.Fill(result);
 				return result;
 			}
 			finally
