@@ -554,12 +554,6 @@ namespace Ixmebex.EnterpriseLibrary.Common
 						smallstr = "";
 						zeroCount++;
 					}
-					else if(j >= 11)
-					{
-						rs = "";
-						smallstr = inword.Substring(i, 1);
-						zeroCount++;
-					}
 					else
 					{
 						rs = "";
